@@ -211,7 +211,7 @@ namespace WekChat.Views
 
                         IsValid = false;
 
-                        Util.UpdateSettingString("userName", UserName);
+                        Util.UpdateSettingString("username", UserName);
                         Util.UpdateSettingString("job_number", JobNumber);
 
                         if (isRemind)
@@ -325,7 +325,7 @@ namespace WekChat.Views
                     }
                     else
                     {
-                        MessageBox.Show(user.message);
+                        MessageBox.Show(softwareInfo.message);
                     }
                 });
             });
@@ -364,7 +364,7 @@ namespace WekChat.Views
                     }
                     else
                     {
-                        MessageBox.Show(user.message);
+                        MessageBox.Show(softwareVersion.message);
                     }
                 });
             });

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WekChat
+{
+    public partial class App : Application
+    {
+    }
+}
