@@ -197,13 +197,18 @@ namespace WekChat.Views
                     {"password", Password},
                     {"source", "pc"}
                 }; var result = HttpRequestHelper.Post("index.php/api/account/login", data);
-                user = JsonConvert.DeserializeObject<UserInfo>(result);
+                try { user = JsonConvert.DeserializeObject<UserInfo>(result); }
+                catch (JsonException) { user = null; }
 
                 //主线更新UI
                 Dispatcher.Invoke(() =>
                 {
                     if (user == null)
+                    {
+                        IsValid = true;
+                        Logintxt = "登录";
                         return;
+                    }
 
                     if (user.code == 200)
                     {
@@ -253,13 +258,18 @@ namespace WekChat.Views
                     {"token", Constant.token}
                 };
                 var results = HttpRequestHelper.Post("index.php/api/phrase/list", data);
-                phrase = JsonConvert.DeserializeObject<Phrase>(results);
+                try { phrase = JsonConvert.DeserializeObject<Phrase>(results); }
+                catch (JsonException) { phrase = null; }
                 
                 //主线更新UI
                 Dispatcher.Invoke(() =>
                 {
                     if (phrase == null)
+                    {
+                        IsValid = true;
+                        Logintxt = "登录";
                         return;
+                    }
                     if (phrase.code == 200)
                     {
                         Logintxt = "获取成功";
@@ -268,6 +278,12 @@ namespace WekChat.Views
                         
                         w.Show();
                         this.Close();
+                    }
+                    else
+                    {
+                        IsValid = true;
+                        Logintxt = "登录";
+                        MessageBox.Show(phrase.message);
                     }
                 });
             });
@@ -300,7 +316,9 @@ namespace WekChat.Views
             {
                 var data = new Dictionary<string, string>();
                 var result = HttpRequestHelper.Post("index.php/api/system/siteInfo", data);
-                var softwareInfo = JsonConvert.DeserializeObject<SoftwareInfo>(result);
+                SoftwareInfo softwareInfo;
+                try { softwareInfo = JsonConvert.DeserializeObject<SoftwareInfo>(result); }
+                catch (JsonException) { softwareInfo = null; }
 
                 //主线更新UI
                 Dispatcher.Invoke(() =>
@@ -342,7 +360,9 @@ namespace WekChat.Views
                     {"type", "pc"}
                 };
                 var result = HttpRequestHelper.Post("index.php/api/system/appVersion", data);
-                var softwareVersion = JsonConvert.DeserializeObject<SoftwareVersion>(result);
+                SoftwareVersion softwareVersion;
+                try { softwareVersion = JsonConvert.DeserializeObject<SoftwareVersion>(result); }
+                catch (JsonException) { softwareVersion = null; }
 
                 //主线更新UI
                 Dispatcher.Invoke(() =>
@@ -352,8 +372,8 @@ namespace WekChat.Views
 
                     if (softwareVersion.code == 200)
                     {
-                        var v = Application.ResourceAssembly.GetName().Version.ToString().Replace(".", "");
-                        if (Convert.ToInt32(softwareVersion.data.versionNumber.Replace(".", "")) > Convert.ToInt32(v))
+                        var v = Application.ResourceAssembly.GetName().Version;
+                        if (System.Version.TryParse(softwareVersion.data.versionNumber, out var newVersion) && newVersion > v)
                         {
                             if (MessageBox.Show("发现新版本，立即下载", "微快聊",
                                 System.Windows.MessageBoxButton.OKCancel) == System.Windows.MessageBoxResult.OK)

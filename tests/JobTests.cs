@@ -74,7 +74,7 @@ namespace WekChat.Tests
             var version = Post<SoftwareVersion>("index.php/api/system/appVersion",
                 new Dictionary<string, string> {{"type", "pc"}});
             Assert.Equal(200, version.code);
-            Assert.Equal(1000, Convert.ToInt32(version.data.versionNumber.Replace(".", "")));
+            Assert.Equal(new Version(1, 0, 0, 0), Version.Parse(version.data.versionNumber));
             Assert.True(Uri.IsWellFormedUriString(version.data.downloadPath, UriKind.Absolute));
         }
 
