@@ -25,11 +25,11 @@ namespace WekChat.Views
         {
             InitializeComponent();
             Topmost = true;
-            Loaded += MainWindow_Loaded;
+            Loaded += LoginWindow_Loaded;
             DataContext = this;
         }
 
-        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
         {
             Logintxt = "登录";
 
