@@ -196,7 +196,8 @@ namespace WekChat.Views
                     {"username", UserName},
                     {"password", Password},
                     {"source", "pc"}
-                }; var result = HttpRequestHelper.Post("index.php/api/account/login", data);
+                };
+                var result = HttpRequestHelper.Post("index.php/api/account/login", data);
                 try { user = JsonConvert.DeserializeObject<UserInfo>(result); }
                 catch (JsonException) { user = null; }
 
